@@ -396,7 +396,7 @@ public class GameController : MonoBehaviour {
 	{
 		IndexOfCurrentColor = 0;
 		IndexOfCurrentPlayer = 0;
-		if (Players [IndexOfCurrentPlayer].colorsControlled.FindIndex (c => c == IndexOfCurrentColor) <= -1) {
+		while (Players [IndexOfCurrentPlayer].colorsControlled.FindIndex (c => c == IndexOfCurrentColor) <= -1) {
 			IndexOfCurrentPlayer++;
 			if (IndexOfCurrentPlayer >= Players.Count) {
 				IndexOfCurrentPlayer = 0;
@@ -468,7 +468,6 @@ public class GameController : MonoBehaviour {
 			}
 			indexOfActualButton++;
 		}
-		ShowVs ();
 	}
 	public void ChooseColor(int colorIndex)
 	{
@@ -664,6 +663,7 @@ public class GameController : MonoBehaviour {
 
 			if (Players [IndexOfCurrentPlayer].isAI && colorChoiceCounter < 6)
 				Invoke ("ChooseColorAsAi", 0.75f);
+			ShowVs ();
 			if (colorChoiceCounter == 6) {
 				StartGame ();
 			}
