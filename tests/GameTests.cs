@@ -170,10 +170,10 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void CaptureSendsEnemyHomeAndLeavesSamePlayersToken () {
+	public void CaptureSendsEnemyStackHomeAndLeavesSamePlayersToken () {
 		TwoPlayers ();
 		Place (0, 10);
-		Place (1, 16);
+		Place (1, 16, 16);
 		Place (2, 16);
 		Turn (6, "Slot10", 1, "RedHome1");
 		Assert.Equal (4, Colors [1].numberOfTokensOnHome);
@@ -227,6 +227,17 @@ public class GameTests {
 		PlayAgainstComputer (() => Shows ("ComputerWon"));
 		Assert.True (Shows ("ComputerWon"));
 		Assert.False (Shows ("Player2Won"));
+	}
+
+	[Fact]
+	public void ComputerMovesOnlyTokensThatArentFinished () {
+		var computer = VsComputer ();
+		foreach (var c in computer) {
+			Place (c, Colors [c].LastSlot, Colors [c].LastSlot, Colors [c].LastSlot, Colors [c].FirstSlot + 1);
+			Colors [c].numberOfFinishedTokens = 3;
+		}
+		PlayAgainstComputer (() => Count ("Sound: roll") >= 8);
+		Assert.All (computer, c => Assert.Equal (3, Colors [c].numberOfFinishedTokens));
 	}
 
 	[Fact]

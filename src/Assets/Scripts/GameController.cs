@@ -140,10 +140,10 @@ public class GameController : MonoBehaviour {
 					var pindex = p.playerIndex;
 					var pindex2 = IndexOfCurrentPlayer;
 					if (TokenColors[color].TokensOnBoard[i] == targetBoardIndex && pindex != pindex2) {
-						TokenColors[color].TokensOnBoard.RemoveAll(c => c == targetBoardIndex);
+						var removed = TokenColors[color].TokensOnBoard.RemoveAll(c => c == targetBoardIndex);
 
 						AudioController.Instance.PlayCapture ();
-						TokenColors [color].numberOfTokensOnHome += 1;
+						TokenColors [color].numberOfTokensOnHome += removed;
 
 						HighlightColorsHomeTokens (false, color);
 
@@ -267,14 +267,15 @@ public class GameController : MonoBehaviour {
 		if (CanRollDice == true) {
 			RollDiceForAi ();
 		}
-		if (TokenColors[IndexOfCurrentColor].TokensOnBoard.Count > 0 && TokenColors[IndexOfCurrentColor].numberOfTokensOnHome > 0) {
+		var tokens = TokenColors [IndexOfCurrentColor].TokensOnBoard.FindAll (c => c != TokenColors [IndexOfCurrentColor].LastSlot);
+		if (tokens.Count > 0 && TokenColors[IndexOfCurrentColor].numberOfTokensOnHome > 0) {
 			if (UnityEngine.Random.Range (0, 2) == 0)
 				OnHomeTokenClickedAi ();
 			else {
-				OnTokenClickedAi (TokenColors [IndexOfCurrentColor].TokensOnBoard [UnityEngine.Random.Range (0,TokenColors [IndexOfCurrentColor].TokensOnBoard.Count)]);
+				OnTokenClickedAi (tokens [UnityEngine.Random.Range (0,tokens.Count)]);
 			}
-		} else if (TokenColors[IndexOfCurrentColor].TokensOnBoard.Count > 0) {
-			OnTokenClickedAi (TokenColors [IndexOfCurrentColor].TokensOnBoard [UnityEngine.Random.Range (0, TokenColors [IndexOfCurrentColor].TokensOnBoard.Count)]);
+		} else if (tokens.Count > 0) {
+			OnTokenClickedAi (tokens [UnityEngine.Random.Range (0, tokens.Count)]);
 		} else {
 			if (TokenColors [IndexOfCurrentColor].numberOfTokensOnHome > 0)
 				OnHomeTokenClickedAi ();
