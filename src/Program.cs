@@ -34,13 +34,13 @@ public static class Program {
 
 	// As Unity would: only a button that is active, enabled and interactable takes a click.
 	static void Click (string name) {
-		var item = Engine.Objects.Find (o => o.name == name && o.GetComponent<Button> () != null);
-		if (item == null) {
+		var button = Engine.Objects.Find (o => o.name == name && o.GetComponent<Button> () != null)?.GetComponent<Button> ();
+		if (button == null) {
 			Console.WriteLine ("There is no button " + name);
-		} else if (!item.GetComponent<Button> ().IsActive () || !item.GetComponent<Button> ().interactable) {
+		} else if (!button.IsActive () || !button.interactable) {
 			Console.WriteLine (name + " can't be clicked now");
 		} else {
-			item.GetComponent<Button> ().onClick.Invoke ();
+			button.onClick.Invoke ();
 		}
 	}
 

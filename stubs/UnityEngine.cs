@@ -278,8 +278,8 @@ namespace UnityEngine {
 		public static T Load<T> (string path) where T : Object {
 			return Load (path, typeof(T)) as T;
 		}
-		public static Object Load (string path, Type systemTypeInstance) {
-			bool audio = systemTypeInstance == typeof(AudioClip);
+		public static Object Load (string path, Type type) {
+			bool audio = type == typeof(AudioClip);
 			string file = Path.Combine (AppContext.BaseDirectory, "Assets", "Resources", path + (audio ? ".wav" : ".png"));
 			if (!File.Exists (file)) {
 				return null;

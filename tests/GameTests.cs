@@ -63,7 +63,7 @@ public class GameTests {
 	static List<int> VsComputer () {
 		Play ("OK", "VsComputer");
 		for (int i = 0; i < 3; i++) {
-			Play (new [] { "Red", "Green", "Blue", "Yellow", "Purple", "Orange" } [Find ("Red").activeSelf ? 0 : Game.ColorChoiceButtons.FindIndex (o => o.activeSelf)], "wait 1");
+			Play (Game.ColorChoiceButtons.Find (o => o.activeSelf).name, "wait 1");
 		}
 		return ((List<GameController.Player>)Field ("Players")) [1].colorsControlled;
 	}
@@ -112,9 +112,8 @@ public class GameTests {
 		var computer = VsComputer ();
 		Assert.Equal (3, computer.Count);
 		Assert.All (Game.ColorChoiceButtons, o => Assert.False (o.activeSelf));
-		for (int i = 0; i < 6; i++) {
-			Assert.StartsWith (i < 3 ? Game.ColorNames [((List<GameController.Player>)Field ("Players")) [0].colorsControlled [i]] : Game.ColorNames [computer [i - 3]], Sprite ("VsColor" + i));
-		}
+		var player = ((List<GameController.Player>)Field ("Players")) [0].colorsControlled;
+		Assert.Equal (player.Concat (computer).Select (c => Game.ColorNames [c]), Enumerable.Range (0, 6).Select (i => Sprite ("VsColor" + i).Replace ("_lighted", "")));
 		Assert.Equal ("red_lighted", Sprite ("VsColor0"));
 		Assert.True (Shows ("DiceArrow"));
 	}
