@@ -50,7 +50,8 @@ public class GameTests {
 	static void Turn (int first, string click, int second, string secondClick) {
 		Play ("Dice1");
 		Game.DiceValues = new List<int> { first, second };
-		Play (click ?? Lighted (), secondClick ?? Lighted ());
+		Play (click ?? Lighted ());
+		Play (secondClick ?? Lighted ());
 	}
 	static string Lighted () {
 		return Engine.Objects.Find (o => o.GetComponent<Button> () is Button b && b.IsActive () && b.interactable && Sprite (o.name)?.EndsWith ("_lighted") == true).name;
