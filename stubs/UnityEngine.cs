@@ -264,10 +264,14 @@ namespace UnityEngine {
 
 	public class AudioSource : Behaviour {
 		public bool loop;
+		public AudioClip clip;
 
 		public void Stop () {
 		}
-		// Stands in for the speaker.
+		// Stands in for the speaker: Play plays clip, over and over while loop is set; PlayOneShot plays a clip once.
+		public void Play () {
+			Console.WriteLine ("Sound: " + clip.name + (loop ? " (loop)" : ""));
+		}
 		public void PlayOneShot (AudioClip clip) {
 			Console.WriteLine ("Sound: " + clip.name);
 		}

@@ -92,7 +92,7 @@ public class GameTests {
 		Camera.main.aspect = 1;
 		Play ("wait 2");
 		Assert.Equal (4f / 3f, Camera.main.aspect);
-		Assert.Contains ("Sound: chiptune", output.ToString ());
+		Assert.Contains ("Sound: chiptune (loop)", output.ToString ());
 	}
 
 	[Fact]
@@ -157,16 +157,17 @@ public class GameTests {
 	[Fact]
 	public void MovesEnterHomeColumnFinishOnLastSlotAndWrapRound () {
 		TwoPlayers ();
-		Place (0, 92, 99);
-		Place (1, 93);
-		Turn (6, "Slot92", 6, "Slot99");
+		Place (0, 89, 92);
+		Place (1, 93, 105);
+		Turn (5, "Slot89", 6, "Slot92");
+		Assert.Equal ("red", Sprite ("Slot94"));
 		Assert.Equal ("red", Sprite ("Slot96"));
-		Assert.Equal ("red", Sprite ("Slot101"));
-		Assert.Equal (1, Colors [0].numberOfFinishedTokens);
-		Turn (5, "Slot93", 1, "GreenHome1");
+		Turn (5, "Slot93", 2, "Slot105");
 		Assert.Equal ("green", Sprite ("Slot2"));
-		Play ("Slot101");
-		Assert.Contains ("Slot101 can't be clicked now", output.ToString ());
+		Assert.Equal ("green", Sprite ("Slot107"));
+		Assert.Equal (1, Colors [1].numberOfFinishedTokens);
+		Play ("Slot107");
+		Assert.Contains ("Slot107 can't be clicked now", output.ToString ());
 	}
 
 	[Fact]

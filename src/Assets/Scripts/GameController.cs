@@ -196,7 +196,7 @@ public class GameController : MonoBehaviour {
 			if (boardtPreLastSlotIndex2<0) {
 				boardtPreLastSlotIndex2 = 95;
 			}
-			if (BoardIndex <= boardtPreLastSlotIndex2 && BoardIndex >= boardtPreLastSlotIndex2-6 && NewBoardIndex >= TokenColors [IndexOfCurrentColor].FirstSlot) {
+			if (BoardIndex <= boardtPreLastSlotIndex2 && BoardIndex >= boardtPreLastSlotIndex2-6 && NewBoardIndex > boardtPreLastSlotIndex2) {
 				NewBoardIndex = TokenColors [IndexOfCurrentColor].LastSlot - 5;
 			} else if (NewBoardIndex >= TokenColors [IndexOfCurrentColor].LastSlot) {
 				TokenColors [IndexOfCurrentColor].numberOfFinishedTokens += 1;
@@ -586,7 +586,7 @@ public class GameController : MonoBehaviour {
 			if (boardtPreLastSlotIndex2<0) {
 				boardtPreLastSlotIndex2 = 95;
 			}
-			if (BoardIndex <= boardtPreLastSlotIndex2 && BoardIndex >= boardtPreLastSlotIndex2-6 && NewBoardIndex >= TokenColors [IndexOfCurrentColor].FirstSlot) {
+			if (BoardIndex <= boardtPreLastSlotIndex2 && BoardIndex >= boardtPreLastSlotIndex2-6 && NewBoardIndex > boardtPreLastSlotIndex2) {
 				NewBoardIndex = TokenColors [IndexOfCurrentColor].LastSlot - 5;
 			} else if (NewBoardIndex >= TokenColors [IndexOfCurrentColor].LastSlot) {
 				TokenColors [IndexOfCurrentColor].numberOfFinishedTokens += 1;

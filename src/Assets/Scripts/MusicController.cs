@@ -27,7 +27,8 @@ public class MusicController : MonoBehaviour {
 		yield return new WaitForSeconds(clip1.length);
 		if (playing){
 			audioSource.Stop();
-			audioSource.PlayOneShot(clip2);
+			audioSource.clip = clip2;
+			audioSource.Play();
 		}
 	}
 
