@@ -54,7 +54,7 @@ public class GameTests {
 		Play (secondClick ?? Lighted ());
 	}
 	static string Lighted () {
-		return Engine.Objects.Find (o => o.GetComponent<Button> () is Button b && b.IsActive () && b.interactable && Sprite (o.name)?.EndsWith ("_lighted") == true).name;
+		return Engine.Objects.Find (o => o.GetComponent<Button> () is Button b && b.IsActive () && b.interactable && Sprite (o.name)?.EndsWith ("_lighted") == true)?.name;
 	}
 	// Player 1 gets red, blue and purple; player 2 green, yellow and orange.
 	static void TwoPlayers () {
@@ -197,6 +197,11 @@ public class GameTests {
 		var computer = VsComputer ();
 		PlayAgainstComputer (() => Colors [computer [0]].TokensOnBoard.Count > 0 && Shows ("DiceArrow"));
 		Assert.True (Colors [computer [0]].TokensOnBoard.Count > 0);
+		Assert.True (Shows ("DiceArrow"));
+		// A click on a token the computer has lighted leaves its turn to it.
+		PlayAgainstComputer (() => !Shows ("DiceArrow") && Lighted () != null);
+		Play (Lighted ());
+		PlayAgainstComputer (() => Shows ("DiceArrow"));
 		Assert.True (Shows ("DiceArrow"));
 	}
 

@@ -110,6 +110,8 @@ public class GameController : MonoBehaviour {
 		CachedTokenLocations[indexToActivate].enabled = true;
 	}
 	public void OnHomeTokenClicked(){
+		if (Players [IndexOfCurrentPlayer].isAI)
+			return;
 		if (!Players [IndexOfCurrentPlayer].isAI) {
 			AudioController.Instance.PlayMove ();
 			TokenColors[IndexOfCurrentColor].numberOfTokensOnHome -= 1;
@@ -184,6 +186,8 @@ public class GameController : MonoBehaviour {
 	}
 	public void OnTokenClicked(int BoardIndex)
 	{
+		if (Players [IndexOfCurrentPlayer].isAI)
+			return;
 		if (!Players [IndexOfCurrentPlayer].isAI) {
 			CachedTokenLocations [BoardIndex].enabled = false;
 			CachedTokenLocations [BoardIndex].GetComponent<Button> ().enabled = false;
