@@ -8,7 +8,7 @@ public static class GameScene {
 
 	public static void Build () {
 		var camera = new GameObject ("Main Camera");
-		camera.AddComponent<AspecRatiotSetter> ().MainCamera = camera.AddComponent<Camera> ();
+		camera.AddComponent<AspectRatioSetter> ().MainCamera = camera.AddComponent<Camera> ();
 
 		var game = new GameObject ("GameController").AddComponent<GameController> ();
 		game.ColorNames = new List<string> { "red", "green", "blue", "yellow", "purple", "orange" };

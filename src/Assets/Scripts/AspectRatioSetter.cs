@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class AspecRatiotSetter : MonoBehaviour {
+public class AspectRatioSetter : MonoBehaviour {
 
     public Camera MainCamera;
 
