@@ -17,11 +17,11 @@ public class MusicController : MonoBehaviour {
 		audioSource.loop = true;
 		clip1 = Resources.Load<AudioClip>("menumusic");
 		clip2 = Resources.Load<AudioClip>("chiptune");
-		musicRoutine = StartCoroutine(playEngineSound());
+		musicRoutine = StartCoroutine(PlayMusic());
 		playing = true;
 	}
 
-	IEnumerator playEngineSound () {
+	IEnumerator PlayMusic () {
 		audioSource.Stop();
 		audioSource.PlayOneShot(clip1);
 		yield return new WaitForSeconds(clip1.length);
@@ -53,6 +53,6 @@ public class MusicController : MonoBehaviour {
 	void StartMusic(){
 		SoundButton.sprite = Resources.Load<Sprite>("sound");
 		playing = true;
-		musicRoutine = StartCoroutine(playEngineSound());
+		musicRoutine = StartCoroutine(PlayMusic());
 	}
 }
