@@ -196,11 +196,11 @@ public class GameController : MonoBehaviour {
 			if (BoardIndex + DiceValues [ActiveDice] < TokenColors [IndexOfCurrentColor].LastSlot - 5) {
 				NewBoardIndex %= 96;
 			}
-			int boardtPreLastSlotIndex2 = TokenColors [IndexOfCurrentColor].FirstSlot - 1;
-			if (boardtPreLastSlotIndex2<0) {
-				boardtPreLastSlotIndex2 = 95;
+			int boardPreLastSlotIndex = TokenColors [IndexOfCurrentColor].FirstSlot - 1;
+			if (boardPreLastSlotIndex<0) {
+				boardPreLastSlotIndex = 95;
 			}
-			if (BoardIndex <= boardtPreLastSlotIndex2 && BoardIndex >= boardtPreLastSlotIndex2-6 && NewBoardIndex > boardtPreLastSlotIndex2) {
+			if (BoardIndex <= boardPreLastSlotIndex && BoardIndex >= boardPreLastSlotIndex-6 && NewBoardIndex > boardPreLastSlotIndex) {
 				NewBoardIndex = TokenColors [IndexOfCurrentColor].LastSlot - 5;
 			} else if (NewBoardIndex >= TokenColors [IndexOfCurrentColor].LastSlot) {
 				TokenColors [IndexOfCurrentColor].numberOfFinishedTokens += 1;
@@ -586,11 +586,11 @@ public class GameController : MonoBehaviour {
 			if (BoardIndex + DiceValues [ActiveDice] < TokenColors [IndexOfCurrentColor].LastSlot - 5) {
 				NewBoardIndex %= 96;
 			}
-			int boardtPreLastSlotIndex2 = TokenColors [IndexOfCurrentColor].FirstSlot - 1;
-			if (boardtPreLastSlotIndex2<0) {
-				boardtPreLastSlotIndex2 = 95;
+			int boardPreLastSlotIndex = TokenColors [IndexOfCurrentColor].FirstSlot - 1;
+			if (boardPreLastSlotIndex<0) {
+				boardPreLastSlotIndex = 95;
 			}
-			if (BoardIndex <= boardtPreLastSlotIndex2 && BoardIndex >= boardtPreLastSlotIndex2-6 && NewBoardIndex > boardtPreLastSlotIndex2) {
+			if (BoardIndex <= boardPreLastSlotIndex && BoardIndex >= boardPreLastSlotIndex-6 && NewBoardIndex > boardPreLastSlotIndex) {
 				NewBoardIndex = TokenColors [IndexOfCurrentColor].LastSlot - 5;
 			} else if (NewBoardIndex >= TokenColors [IndexOfCurrentColor].LastSlot) {
 				TokenColors [IndexOfCurrentColor].numberOfFinishedTokens += 1;
