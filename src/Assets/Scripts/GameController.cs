@@ -139,9 +139,7 @@ public class GameController : MonoBehaviour {
 		foreach (var p in Players) {
 			foreach (var color in p.colorsControlled) {
 				for(int i = 0; i <TokenColors[color].TokensOnBoard.Count;i++) {
-					var pindex = p.playerIndex;
-					var pindex2 = IndexOfCurrentPlayer;
-					if (TokenColors[color].TokensOnBoard[i] == targetBoardIndex && pindex != pindex2) {
+					if (TokenColors[color].TokensOnBoard[i] == targetBoardIndex && p.playerIndex != IndexOfCurrentPlayer) {
 						var removed = TokenColors[color].TokensOnBoard.RemoveAll(c => c == targetBoardIndex);
 
 						AudioController.Instance.PlayCapture ();
@@ -500,7 +498,7 @@ public class GameController : MonoBehaviour {
 			int tokensFinished = 0;
 			foreach (var color in p.colorsControlled) {
 				tokensFinished += TokenColors [color].numberOfFinishedTokens;
-			}if (tokensFinished >= (int)(6 /	Players.Count)*4) {
+			}if (tokensFinished >= (6 /	Players.Count)*4) {
 				FinishGame (p.playerIndex);
 					}
 		}
