@@ -280,19 +280,16 @@ namespace UnityEngine {
 	// Loads files under Assets/Resources by name: a PNG as a Sprite, a WAV as an AudioClip, its length read from the header.
 	public static class Resources {
 		public static T Load<T> (string path) where T : Object {
-			return Load (path, typeof(T)) as T;
-		}
-		public static Object Load (string path, Type type) {
-			bool audio = type == typeof(AudioClip);
+			bool audio = typeof(T) == typeof(AudioClip);
 			string file = Path.Combine (AppContext.BaseDirectory, "Assets", "Resources", path + (audio ? ".wav" : ".png"));
 			if (!File.Exists (file)) {
 				return null;
 			}
 			if (audio) {
 				byte[] wav = File.ReadAllBytes (file);
-				return new AudioClip { name = path, length = BitConverter.ToInt32 (wav, 40) / (float)BitConverter.ToInt32 (wav, 28) };
+				return new AudioClip { name = path, length = BitConverter.ToInt32 (wav, 40) / (float)BitConverter.ToInt32 (wav, 28) } as T;
 			}
-			return new Sprite { name = path };
+			return new Sprite { name = path } as T;
 		}
 	}
 }

@@ -293,11 +293,11 @@ public class GameController : MonoBehaviour {
 			DiceValues = new List<int> ();
 			int Value = UnityEngine.Random.Range (1, 7);
 			DiceValues.Add (Value);
-			DiceImages [0].sprite = Resources.Load ("dice" + Value+"_lighted", typeof(Sprite)) as Sprite;
+			DiceImages [0].sprite = Resources.Load<Sprite> ("dice" + Value+"_lighted");
 			ActiveDice = 0;
 			Value = UnityEngine.Random.Range (1, 7);
 			DiceValues.Add (Value);
-			DiceImages [1].sprite = Resources.Load ("dice"+Value, typeof(Sprite)) as Sprite;
+			DiceImages [1].sprite = Resources.Load<Sprite> ("dice"+Value);
 			CanRollDice = false;
 		}
 	}
